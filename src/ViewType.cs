@@ -1,0 +1,12 @@
+namespace WpfPdfReader
+{
+    /// <summary>
+    /// 视图类型
+    /// </summary>
+    public enum ViewType
+    {
+        None,
+        ReadView,
+        Catalog
+    }
+}
