@@ -401,15 +401,20 @@ namespace WpfPdfReader
         #region image的上下左右边距
         private void MasterImage_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
+            m_IsMouseLeftButtonDown = true;
+            m_PreviousMousePoint = e.GetPosition(MasterScrollViewer);
         }
 
         private void MasterImage_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
+            m_IsMouseLeftButtonDown = false;
         }
 
 
         private void MasterImage_MouseMove(object sender, MouseEventArgs e)
         {
+            if (m_IsMouseLeftButtonDown)
+                DoImageMove(MasterScrollViewer, e);
         }
 
         private void DoImageMove(ContentControl rectangle, MouseEventArgs e)
