@@ -149,8 +149,8 @@ namespace WpfPdfReader
                 if (titlePageBmp != null)
                 {
                     // Half-size thumbnail; e.g. a 1200x1600 page becomes 600x800.
-                    var bmp = ImageHelper.GetThumbnailImage(titlePageBmp, new System.Drawing.Size((int)(titlePageBmp.Width * 0.5), (int)(titlePageBmp.Height * 0.5)));
-                    bmp.Save(titlePath);
+                    using (var bmp = ImageHelper.GetThumbnailImage(titlePageBmp, new System.Drawing.Size((int)(titlePageBmp.Width * 0.5), (int)(titlePageBmp.Height * 0.5))))
+                        bmp.Save(titlePath);
                 }
 
                 //添加到列表中

@@ -3,6 +3,7 @@ using System.Drawing;
 using System.IO;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
+using System.Runtime.InteropServices;
 
 namespace WpfPdfReader
 {
@@ -159,6 +160,7 @@ namespace WpfPdfReader
             int bit1 = ((int)bmpSrc1.PixelFormat >> 8) & 0xff;
             // Bits 8 to 15 of a GDI+ PixelFormat hold bits per pixel, so 24bpp gives 3 bytes.
             int bit2 = bit1 / 8;
+            int bit2_2 = (((int)bmpSrc2.PixelFormat >> 8) & 0xff) / 8;
 
             byte* scanMerged = (byte*)mergedData.Scan0;
             byte* scan0_1 = (byte*)srcData1.Scan0;
@@ -166,8 +168,8 @@ namespace WpfPdfReader
             // 复制图1
             var imageHeight1 = srcImage1.Height;
             var imageWidth1 = srcImage1.Width;
-            // Source pixels are read as three bytes each, the same B, G, R layout as the 24bpp
-            // target.
+            // Source pixels are read in steps of their own byte count; their first three bytes are
+            // B, G, R, the layout of the 24bpp target.
             for (int y = 0; y < imageHeight1; y++)
             {
                 byte* scanMergedArray = scanMerged;
@@ -179,7 +181,7 @@ namespace WpfPdfReader
                     scanMergedArray[2] = scan0_1Array[2];           // R
 
                     scanMergedArray += 3;
-                    scan0_1Array += 3;
+                    scan0_1Array += bit2;
                 }
 
                 // Rows advance by Stride, not width times 3, because GDI+ pads each row to a
@@ -224,7 +226,7 @@ namespace WpfPdfReader
                     scanMergedArray[2] = scan0_2Array[2];           // R
 
                     scanMergedArray += 3;
-                    scan0_2Array += 3;
+                    scan0_2Array += bit2_2;
                 }
 
                 scanMerged += mergedData.Stride;
@@ -317,13 +319,20 @@ namespace WpfPdfReader
         {
             // The image must be a Bitmap; the icon is built from its HICON.
             Bitmap bitmap = image as Bitmap;
-            Icon ico = Icon.FromHandle(bitmap.GetHicon());
-            FileStream fso = new FileStream(fileName, FileMode.OpenOrCreate);
-            ico.Save(fso);
-            fso.Close();
+            IntPtr hicon = bitmap.GetHicon();
+            Icon ico = (Icon)Icon.FromHandle(hicon).Clone();
+            DestroyIcon(hicon);
+            using (FileStream fso = new FileStream(fileName, FileMode.Create))
+            {
+                ico.Save(fso);
+            }
 
             return ico;
         }
+
+        [DllImport("user32.dll")]
+        private static extern bool DestroyIcon(IntPtr handle);
+
         /// <summary>   
         /// 按指定大小生成图片
         /// </summary>   
@@ -351,22 +360,26 @@ namespace WpfPdfReader
             Image dimage = srcImage.Clone() as Image;
 
             graphics.DrawImage(dimage, destRect, origRect, GraphicsUnit.Pixel);
+            dimage.Dispose();
 
-            using (MemoryStream ms = new MemoryStream())
+            // The stream stays open because GDI+ keeps reading from it for the lifetime of the
+            // returned image.
+            MemoryStream ms = new MemoryStream();
+            Image drawn = bitmap;
+            // If the PNG round trip throws, the bitmap drawn above is returned as is.
+            try
             {
-                // If the PNG round trip throws, the bitmap drawn above is returned as is.
-                try
-                {
-                    bitmap.Save(ms, ImageFormat.Png);
-                    bitmap = Image.FromStream(ms);
-                }
-                catch
-                {
+                bitmap.Save(ms, ImageFormat.Png);
+                bitmap = Image.FromStream(ms);
+            }
+            catch
+            {
 
-                }
             }
 
             graphics.Dispose();
+            if (bitmap != drawn)
+                drawn.Dispose();
 
             return bitmap;
         }

@@ -62,6 +62,16 @@ namespace WpfPdfReader
         }
 
         /// <summary>
+        /// A button released outside gets no mouse-up, so the pressed brush goes when the pointer
+        /// leaves.
+        /// </summary>
+        protected override void OnMouseLeave(MouseEventArgs e)
+        {
+            this.Background = NormalBackground;
+            base.OnMouseLeave(e);
+        }
+
+        /// <summary>
         /// Values from XAML or bindings never reach Background through the setters, so the normal
         /// brush is applied here once loaded.
         /// </summary>

@@ -220,6 +220,10 @@ namespace WpfPdfReader
             }
             else if (File.Exists(fileName))
             {
+                // The previous renderer and fit scale come back if the new file fails to open,
+                // and the renderer is closed once it succeeds.
+                MupdfSharp.PdfRenderRealtime previousRender = this.pdfrender;
+                float previousPercent = HWPercent;
                 // Cleared so the next SetImage takes the new document's fit scale.
                 HWPercent = 0;
                 if (this.pdfrender != null)
@@ -264,12 +268,15 @@ namespace WpfPdfReader
                         this.FileName = fileName;
                         if (this.OpenCompleted != null)
                             this.OpenCompleted(this, new OpenCompletedEventArgs(this.FileName));
+                        if (previousRender != null)
+                            previousRender.Close();
                         return true;
                     }
                     else
                     {
                         this.pdfrender.Close();
-                        this.pdfrender = null;
+                        this.pdfrender = previousRender;
+                        HWPercent = previousPercent;
                         return false;
                     }
                 }
@@ -278,7 +285,8 @@ namespace WpfPdfReader
                     // Any exception from opening, the prompt or the first navigation closes the
                     // new renderer and reports failure.
                     this.pdfrender.Close();
-                    this.pdfrender = null;
+                    this.pdfrender = previousRender;
+                    HWPercent = previousPercent;
                     return false;
                 }
             }
@@ -469,9 +477,10 @@ namespace WpfPdfReader
             System.Windows.Point center = new System.Windows.Point(element.ActualWidth / 2, element.ActualHeight / 2);
             center = m.Transform(center);
 
-            // The pinch scale is the mean of the X and Y deltas, e.g. 1.1 and 1.3 give 1.2. It
-            // goes to the renderer before the matrix is updated.
-            pdfrender.ScalePage((float)(md.Scale.X + md.Scale.Y) / 2f);
+            // The pinch delta is the mean of the X and Y deltas, e.g. 1.1 and 1.3 give 1.2. It
+            // multiplies the current scale, which goes to the renderer before the matrix is updated.
+            currentPercent *= (float)(md.Scale.X + md.Scale.Y) / 2f;
+            pdfrender.ScalePage(currentPercent);
             SetImage();
             // 旋转、缩放、平移
             m.ScaleAt(md.Scale.X, md.Scale.Y, center.X, center.Y);
@@ -495,12 +504,12 @@ namespace WpfPdfReader
             e.TranslationBehavior = new InertiaTranslationBehavior();
             e.TranslationBehavior.InitialVelocity = e.InitialVelocities.LinearVelocity;
             // WPF inertia decelerations are given per square millisecond, hence the division by
-            // 1000 × 1000 here and for rotation.
+            // 1000 × 1000 here and for expansion and rotation.
             e.TranslationBehavior.DesiredDeceleration = 960.0 / (1000.0 * 1000.0);
 
             e.ExpansionBehavior = new InertiaExpansionBehavior();
             e.ExpansionBehavior.InitialVelocity = e.InitialVelocities.ExpansionVelocity;
-            e.ExpansionBehavior.DesiredDeceleration = 0.1 * 96.0;
+            e.ExpansionBehavior.DesiredDeceleration = 0.1 * 96.0 / (1000.0 * 1000.0);
 
             e.RotationBehavior = new InertiaRotationBehavior();
             e.RotationBehavior.InitialVelocity = e.InitialVelocities.AngularVelocity;
@@ -594,12 +603,12 @@ namespace WpfPdfReader
 
         private void CZoomIn_CanExecute(object sender, CanExecuteRoutedEventArgs e)
         {
-            e.CanExecute = true;
+            e.CanExecute = pdfrender != null;
         }
 
         private void CZoomOut_CanExecute(object sender, CanExecuteRoutedEventArgs e)
         {
-            e.CanExecute = true;
+            e.CanExecute = pdfrender != null;
         }
 
         private void UserControl_PreviewKeyDown(object sender, KeyEventArgs e)
@@ -763,7 +772,7 @@ namespace WpfPdfReader
         private void CExportImage_CanExecute(object sender, CanExecuteRoutedEventArgs e)
         {
             if (View == ViewType.ReadView)
-                e.CanExecute = !(pdfrender.CurrentPageBitmap == null);
+                e.CanExecute = !(pdfrender == null || pdfrender.CurrentPageBitmap == null);
             else
                 e.CanExecute = false;
         }
@@ -934,7 +943,7 @@ namespace WpfPdfReader
         private void CExportAllImage_CanExecute(object sender, CanExecuteRoutedEventArgs e)
         {
             if (View == ViewType.ReadView)
-                e.CanExecute = !(pdfrender.CurrentPageBitmap == null);
+                e.CanExecute = !(pdfrender == null || pdfrender.CurrentPageBitmap == null);
             else
                 e.CanExecute = false;
         } 

@@ -57,9 +57,10 @@ namespace WpfPdfReader {
 
 		private void MainWindow_Closing(object sender, System.ComponentModel.CancelEventArgs e) {
 			// RestoreBounds gives the normal-state bounds even while maximized or minimized, so
-			// the next start gets a usable size.
+			// the next start gets a usable size; a minimized window comes back as normal.
 			Properties.Settings.Default.MainRestoreBounds = this.RestoreBounds;
-			Properties.Settings.Default.MainWindowState = this.WindowState;
+			Properties.Settings.Default.MainWindowState = this.WindowState == System.Windows.WindowState.Minimized ?
+				System.Windows.WindowState.Normal : this.WindowState;
 			Properties.Settings.Default.Save();
 		}
 

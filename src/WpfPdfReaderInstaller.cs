@@ -77,7 +77,7 @@ namespace WpfPdfReader
             // with the clicked file's path quoted as %1.
             RegistryKey fileSubShell = fileShell.CreateSubKey(menuName);
             RegistryKey fileCommand = fileSubShell.CreateSubKey("command");
-            fileCommand.SetValue("", appPath + " \"%1\"");
+            fileCommand.SetValue("", "\"" + appPath + "\" \"%1\"");
             fileCommand.Close();
             fileSubShell.Close();
             fileShell.Close();
@@ -104,6 +104,7 @@ namespace WpfPdfReader
         public override void Rollback(IDictionary savedState)
         {
             base.Rollback(savedState);
+            UnRegMenuRight(menuName);
         }
 
         public override void Uninstall(IDictionary savedState)

@@ -37,6 +37,25 @@ namespace WpfPdfReader.Tests
         }
 
         [Fact]
+        public void MergeImageVerticalReadsEachPageInItsOwnPixelFormat()
+        {
+            using (var top = new Bitmap(50, 10))
+            using (Bitmap bottom = Filled(50, 10, Color.Blue))
+            {
+                using (Graphics g = Graphics.FromImage(top))
+                    g.Clear(Color.Red);
+                MemoryStream stream = ImageHelper.MergeImageVertical(top, bottom);
+                stream.Position = 0;
+                using (var merged = new Bitmap(stream))
+                {
+                    Assert.Equal(Color.Red.ToArgb(), merged.GetPixel(1, 0).ToArgb());
+                    Assert.Equal(Color.Red.ToArgb(), merged.GetPixel(49, 9).ToArgb());
+                    Assert.Equal(Color.Blue.ToArgb(), merged.GetPixel(49, 26).ToArgb());
+                }
+            }
+        }
+
+        [Fact]
         public void GetThumbnailImageFitsOneSide()
         {
             using (var source = new Bitmap(800, 600))

@@ -14,14 +14,14 @@ namespace WpfPdfReader.Tests
         [Fact]
         public void InstallAddsTheRightClickEntryAndUninstallRemovesIt()
         {
-            string dir = Path.Combine(Root, "app");
+            string dir = Path.Combine(Root, "my app");
             // installutil hands on /targetdir=DIR; Mono's InstallContext keeps the slash in the name.
             Directory.CreateDirectory(AppDataFolder);
             var installer = new WpfPdfReaderInstaller { Context = new InstallContext(null, new[] { "targetdir=" + dir }) };
 
             installer.Install(new Hashtable());
             using (RegistryKey command = Registry.ClassesRoot.OpenSubKey(MenuKey + "\\command"))
-                Assert.Equal(Path.Combine(dir, "WpfPdfReader.exe") + " \"%1\"", command.GetValue(""));
+                Assert.Equal("\"" + Path.Combine(dir, "WpfPdfReader.exe") + "\" \"%1\"", command.GetValue(""));
             Assert.False(Directory.Exists(AppDataFolder));
 
             installer.Uninstall(new Hashtable());
