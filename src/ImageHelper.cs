@@ -142,12 +142,12 @@ namespace WpfPdfReader
             // Seven separator rows and the wider source's width; e.g. 600x100 over 640x200 gives
             // 640x307.
             int height = srcImage1.Height + srcImage2.Height + 7;
-            int weight = srcImage1.Width > srcImage2.Width ? srcImage1.Width : srcImage2.Width;
+            int width = srcImage1.Width > srcImage2.Width ? srcImage1.Width : srcImage2.Width;
 
             // 创建目标位图
-            Bitmap mergedImage = new Bitmap(weight, height, PixelFormat.Format24bppRgb);
+            Bitmap mergedImage = new Bitmap(width, height, PixelFormat.Format24bppRgb);
 
-            var mergedData = mergedImage.LockBits(new Rectangle(0, 0, weight, height), ImageLockMode.ReadWrite, mergedImage.PixelFormat);
+            var mergedData = mergedImage.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadWrite, mergedImage.PixelFormat);
 
             // Both sources must be Bitmap instances for LockBits to be reachable.
             Bitmap bmpSrc1 = srcImage1 as Bitmap;
@@ -157,10 +157,10 @@ namespace WpfPdfReader
             var srcData2 = bmpSrc2.LockBits(new Rectangle(0, 0, srcImage2.Width, srcImage2.Height), ImageLockMode.ReadOnly, bmpSrc2.PixelFormat);
 
             // 获得1个像素的字节数
-            int bit1 = ((int)bmpSrc1.PixelFormat >> 8) & 0xff;
+            int bitsPerPixel1 = ((int)bmpSrc1.PixelFormat >> 8) & 0xff;
             // Bits 8 to 15 of a GDI+ PixelFormat hold bits per pixel, so 24bpp gives 3 bytes.
-            int bit2 = bit1 / 8;
-            int bit2_2 = (((int)bmpSrc2.PixelFormat >> 8) & 0xff) / 8;
+            int bytesPerPixel1 = bitsPerPixel1 / 8;
+            int bytesPerPixel2 = (((int)bmpSrc2.PixelFormat >> 8) & 0xff) / 8;
 
             byte* scanMerged = (byte*)mergedData.Scan0;
             byte* scan0_1 = (byte*)srcData1.Scan0;
@@ -181,7 +181,7 @@ namespace WpfPdfReader
                     scanMergedArray[2] = scan0_1Array[2];           // R
 
                     scanMergedArray += 3;
-                    scan0_1Array += bit2;
+                    scan0_1Array += bytesPerPixel1;
                 }
 
                 // Rows advance by Stride, not width times 3, because GDI+ pads each row to a
@@ -198,7 +198,7 @@ namespace WpfPdfReader
             {
                 var scanMergedArray = scanMerged;
 
-                for (int x = 0; x < weight; x++)
+                for (int x = 0; x < width; x++)
                 {
                     scanMergedArray[0] = 126;           // B
                     scanMergedArray[1] = 167;           // G
@@ -226,7 +226,7 @@ namespace WpfPdfReader
                     scanMergedArray[2] = scan0_2Array[2];           // R
 
                     scanMergedArray += 3;
-                    scan0_2Array += bit2_2;
+                    scan0_2Array += bytesPerPixel2;
                 }
 
                 scanMerged += mergedData.Stride;
@@ -280,12 +280,12 @@ namespace WpfPdfReader
                 {
                     fromNewHeight = newSize.Height;
                     // Dividing as decimals keeps the fraction; integer 800/600 would give 1.
-                    fromNewWidth = Convert.ToInt32(fromNewHeight * (decimal.Parse(fromWidth.ToString()) / decimal.Parse(fromHeight.ToString())));
+                    fromNewWidth = Convert.ToInt32(fromNewHeight * ((decimal)fromWidth / fromHeight));
                 }
                 else
                 {
                     fromNewWidth = newSize.Width;
-                    fromNewHeight = Convert.ToInt32(fromNewWidth * (decimal.Parse(fromHeight.ToString()) / decimal.Parse(fromWidth.ToString())));
+                    fromNewHeight = Convert.ToInt32(fromNewWidth * ((decimal)fromHeight / fromWidth));
                 }
 
                 return GetImage(srcImage, new Size(fromNewWidth, fromNewHeight));
