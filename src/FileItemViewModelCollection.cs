@@ -113,8 +113,6 @@ namespace WpfPdfReader
 
             outerxml.AppendFormat("</Books>");//底部信息
 
-            string xdoc = outerxml.ToString();
-
             // FileMode.Create truncates, so the file holds only this write.
             using (var fs = new FileStream(FileName, FileMode.Create))
             {
