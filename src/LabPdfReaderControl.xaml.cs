@@ -96,7 +96,7 @@ namespace WpfPdfReader
             if (this.pdfrender != null)
             {
                 this.recentItemControl.AddFileItem(this.FileName,
-                    this.pdfrender.CurrentPage, (Bitmap)this.pdfrender.CurrentPageBitmap);
+                    this.pdfrender.CurrentPage, this.pdfrender.CurrentPageBitmap);
                 this.recentItemControl.Serialize();
                 this.pdfrender.Close();
             }
@@ -167,7 +167,7 @@ namespace WpfPdfReader
                 };
                 contextMenu.Items.Add(menuItem);
             }
-            recentItemControl.AddFileItem(FileName, (Bitmap)pdfrender.CurrentPageBitmap);
+            recentItemControl.AddFileItem(FileName, pdfrender.CurrentPageBitmap);
 
             View = ViewType.ReadView;
         } 
@@ -231,7 +231,7 @@ namespace WpfPdfReader
                     // The previous document's position and thumbnail go into the recent list
                     // before its renderer is replaced.
                     this.recentItemControl.AddFileItem(this.FileName,
-                        this.pdfrender.CurrentPage, (Bitmap)this.pdfrender.CurrentPageBitmap);
+                        this.pdfrender.CurrentPage, this.pdfrender.CurrentPageBitmap);
                 }
                 this.pdfrender = new MupdfSharp.PdfRenderRealtime();
 
@@ -425,7 +425,7 @@ namespace WpfPdfReader
                 DoImageMove(MasterScrollViewer, e);
         }
 
-        private void DoImageMove(ContentControl rectangle, MouseEventArgs e)
+        private void DoImageMove(ContentControl relativeTo, MouseEventArgs e)
         {
             if (e.LeftButton != MouseButtonState.Pressed)
                 return;
@@ -435,7 +435,7 @@ namespace WpfPdfReader
             // the difference from it.
             TranslateTransform tNow = transformGroup.Children[1] as TranslateTransform;
 
-            var currentPoint = e.GetPosition(rectangle);
+            var currentPoint = e.GetPosition(relativeTo);
             tNow.X += currentPoint.X - m_PreviousMousePoint.X;
             tNow.Y += currentPoint.Y - m_PreviousMousePoint.Y;
             m_PreviousMousePoint = currentPoint;
