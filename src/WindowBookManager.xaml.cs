@@ -153,7 +153,7 @@ namespace WpfPdfReader {
 		/// take null.
 		/// </summary>
 		private void CanGotoCommand(object sender, System.Windows.Input.CanExecuteRoutedEventArgs e) {
-			e.CanExecute = listBox.SelectedItem == null ? false : true;
+			e.CanExecute = listBox.SelectedItem != null;
 		}
 
 		private void Delete(object sender, System.Windows.Input.ExecutedRoutedEventArgs e) {
@@ -170,11 +170,11 @@ namespace WpfPdfReader {
 			}
 		}
 		private void CanDeleteCommand(object sender, System.Windows.Input.CanExecuteRoutedEventArgs e) {
-			e.CanExecute = listBox.SelectedItem == null ? false : true;
+			e.CanExecute = listBox.SelectedItem != null;
 		}
 
 		private void note_TextChanged(object sender, System.Windows.Controls.TextChangedEventArgs e) {
-			this.btnSave.IsEnabled = e.Changes != null && e.Changes.Count > 0 ? true : false;
+			this.btnSave.IsEnabled = e.Changes != null && e.Changes.Count > 0;
 		}
 		private void image_MouseUp(object sender, System.Windows.Input.MouseButtonEventArgs e) {
 
